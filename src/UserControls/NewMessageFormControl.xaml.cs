@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Velvorio.Models;
-using Velvorio.Helpers;
 
 namespace Velvorio.UserControls
 {

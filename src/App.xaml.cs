@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Velvorio
+{
+    public partial class App : Application
+    {
+    }
+}
