@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using System.Windows.Controls;
+using System.Windows.Input;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Velvorio.ViewModels;
@@ -15,6 +17,37 @@ namespace Velvorio
         {
             InitializeComponent();
             DataContext = new MainViewModel(this);
+        }
+
+        private void msgTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            var vm = (MainViewModel)DataContext;
+            if (e.Key == Key.Enter && vm.SendViaEnterEnabled)
+            {
+                vm.SendMsgCommand.Execute(null);
+            }
+            else if (e.Key == Key.Up)
+            {
+                vm.PreviousMessage();
+            }
+            else if (e.Key == Key.Down)
+            {
+                vm.NextMessage();
+            }
+            else
+            {
+                return;
+            }
+            msgTextBox.CaretIndex = msgTextBox.Text.Length;
+            e.Handled = true;
+        }
+
+        private void monitorTextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (DataContext is MainViewModel vm && vm.AutoScrollEnabled)
+            {
+                monitorTextBox.ScrollToEnd();
+            }
         }
 
         public void ShowDiag(string message, string title)
