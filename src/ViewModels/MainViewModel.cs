@@ -686,6 +686,7 @@ namespace Velvorio.ViewModels
 
             Project.Messages[ModMessageIndex].Name = ModMessage.Name;
             Project.Messages[ModMessageIndex].ParameterDescription = ModMessage.ParameterDescription;
+            Project.Messages[ModMessageIndex].ParameterSeparator = ModMessage.ParameterSeparator;
 
             ShowSysMsg(string.Format("\"{0}\" modificated", ModMessage.Name));
             _view.ShowOk();
