@@ -28,7 +28,7 @@ namespace Velvorio.UserControls
         /// Every instance defaults to the shared Icons.icons list, which feeds the combo box items.
         /// </summary>
         public static readonly DependencyProperty _icons = DependencyProperty.Register("IconCollection", typeof(List<IconModel>), typeof(ModMessageFormControl), new PropertyMetadata(Icons.icons));
-        public static readonly DependencyProperty _msg = DependencyProperty.Register("Message", typeof(StoredMessage), typeof(ModMessageFormControl), new PropertyMetadata(new StoredMessage()));
+        public static readonly DependencyProperty _msg = DependencyProperty.Register("Message", typeof(StoredMessage), typeof(ModMessageFormControl), new PropertyMetadata(null));
 
         public ModMessageFormControl()
         {

@@ -29,7 +29,7 @@ namespace Velvorio.UserControls
         /// The shared Icons.icons list is the default item source for every instance.
         /// </summary>
         public static readonly DependencyProperty _icons = DependencyProperty.Register("IconCollection", typeof(List<IconModel>), typeof(NewMessageFormControl), new PropertyMetadata(Icons.icons));
-        public static readonly DependencyProperty _msg = DependencyProperty.Register("Message", typeof(StoredMessage), typeof(NewMessageFormControl), new PropertyMetadata(new StoredMessage()));
+        public static readonly DependencyProperty _msg = DependencyProperty.Register("Message", typeof(StoredMessage), typeof(NewMessageFormControl), new PropertyMetadata(null));
 
         public NewMessageFormControl()
         {
