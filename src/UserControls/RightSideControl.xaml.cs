@@ -47,8 +47,7 @@ namespace Velvorio.UserControls
             if (lastMessageList.SelectedIndex == -1)
                 return;
 
-            var lvi = lastMessageList.ItemContainerGenerator.ContainerFromIndex(lastMessageList.SelectedIndex) as ListViewItem;
-            lastMessageList.ScrollIntoView(lvi);
+            lastMessageList.ScrollIntoView(lastMessageList.SelectedItem);
         }
     }
 }
