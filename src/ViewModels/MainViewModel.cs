@@ -1087,7 +1087,7 @@ namespace Velvorio.ViewModels
                     sfd.Filter = "Serinda Project File (*.srd)|*.srd";
                     sfd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal); ;
 
-                    bool? result = sfd.ShowDialog();
+                    bool? result = _view.Dispatcher.Invoke(() => sfd.ShowDialog());
                     if (result == true)
                     {
                         projectPath = sfd.FileName;
