@@ -1022,7 +1022,7 @@ namespace Velvorio.ViewModels
                         {
                             foreach (var msg in Project.Messages)
                             {
-                                AddMsgToMessages(msg.Msg);
+                                _view.Dispatcher.Invoke(() => AddMsgToMessages(msg.Msg));
                             }
                         }
                         if (!string.IsNullOrEmpty(Project.ComPort))
