@@ -29,6 +29,7 @@ namespace Velvorio.ViewModels
         private Utilities.Uart.Serial serial;
         private string projectPath;
         private CancellationToken readToken;
+        private readonly object listenerLock = new object();
         private int ModMessageIndex = -1;
         private bool isSplashed;
 
@@ -1271,11 +1272,14 @@ namespace Velvorio.ViewModels
             {
                 try
                 {
-                    if (serial.availabe() > 0)
+                    lock (listenerLock)
                     {
-                        Task.Delay(1);
-                        SerialMonitor += serial.read();
-                        LastRecievedTime = "Last recieved at " + Assistants.TimeConvert(DateTime.Now);
+                        if (serial.availabe() > 0)
+                        {
+                            Task.Delay(1);
+                            SerialMonitor += serial.read();
+                            LastRecievedTime = "Last recieved at " + Assistants.TimeConvert(DateTime.Now);
+                        }
                     }
                 }
                 catch (Exception ex)
