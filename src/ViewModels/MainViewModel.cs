@@ -1276,7 +1276,7 @@ namespace Velvorio.ViewModels
                     {
                         if (serial.availabe() > 0)
                         {
-                            Task.Delay(1);
+                            Task.Delay(1).Wait();
                             SerialMonitor += serial.read();
                             LastRecievedTime = "Last recieved at " + Assistants.TimeConvert(DateTime.Now);
                         }
