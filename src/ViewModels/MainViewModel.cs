@@ -537,8 +537,8 @@ namespace Velvorio.ViewModels
             }
             if(previousMessageIndexer == -1)
             {
-                previousMessageIndexer = Messages.Count - 1;
                 currentMsg = Msg;
+                previousMessageIndexer = Messages.Count - 1;
                 return;
             }
             previousMessageIndexer--;
