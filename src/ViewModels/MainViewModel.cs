@@ -942,9 +942,9 @@ namespace Velvorio.ViewModels
         {
 
             IsProgress = true;
-            await openProjectFile();
+            bool res = await openProjectFile();
 
-            if (Project != null)
+            if (res && Project != null)
             {
                 IsMessagesMovable = false;
                 if (Project.Messages != null && Project.Messages.Count != 0)
