@@ -1338,7 +1338,7 @@ namespace Velvorio.ViewModels
             Baudrates.Add(19200);
             Baudrates.Add(38400);
             Baudrates.Add(57600);
-            Baudrates.Add(74800);
+            Baudrates.Add(74880);
             Baudrates.Add(115200);
             Baudrates.Add(230400);
             Baudrates.Add(250000);
