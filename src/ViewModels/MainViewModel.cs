@@ -26,7 +26,7 @@ namespace Velvorio.ViewModels
     public class MainViewModel : ViewModelBase
     {
         private MainWindow _view;
-        private Utilities.Uart.Serial serial;
+        private Serial serial;
         private string projectPath;
         private CancellationToken readToken;
         private readonly object listenerLock = new object();
@@ -95,7 +95,7 @@ namespace Velvorio.ViewModels
             {
                 _dtrEnable = value;
                 RaisePropertyChanged("IsDtrEnabled");
-                Settings.SetSetting(Utilites.Settings.Settings.SettingType.DtrEnabled, value.ToString());
+                Settings.SetSetting(Settings.SettingType.DtrEnabled, value.ToString());
             }
         }
         private bool _ctrEnable;
@@ -109,7 +109,7 @@ namespace Velvorio.ViewModels
             {
                 _ctrEnable = value;
                 RaisePropertyChanged("IsCtrEnabled");
-                Settings.SetSetting(Utilites.Settings.Settings.SettingType.CtrEnabled, value.ToString());
+                Settings.SetSetting(Settings.SettingType.CtrEnabled, value.ToString());
             }
         }
 
@@ -125,7 +125,7 @@ namespace Velvorio.ViewModels
             {
                 _autoScrollEnabled = value;
                 RaisePropertyChanged("AutoScrollEnabled");
-                Settings.SetSetting(Utilites.Settings.Settings.SettingType.AutoScroll, value.ToString());
+                Settings.SetSetting(Settings.SettingType.AutoScroll, value.ToString());
             }
         }
 
@@ -140,7 +140,7 @@ namespace Velvorio.ViewModels
             {
                 _sendViaEnterEnabled = value;
                 RaisePropertyChanged("SendViaEnterEnabled");
-                Settings.SetSetting(Utilites.Settings.Settings.SettingType.SendViaEnter, value.ToString());
+                Settings.SetSetting(Settings.SettingType.SendViaEnter, value.ToString());
             }
         }
 
@@ -286,7 +286,7 @@ namespace Velvorio.ViewModels
             set
             {
                 _selectedBaudrateIndex = value;
-                Settings.SetSetting(Utilites.Settings.Settings.SettingType.Baudrate, value.ToString());
+                Settings.SetSetting(Settings.SettingType.Baudrate, value.ToString());
                 RaisePropertyChanged("SelectedBaudrateIndex");
             }
         }
@@ -457,10 +457,10 @@ namespace Velvorio.ViewModels
         public ICommand NewProjectCommand { get; private set; }
         public ICommand OpenInoCommand { get; private set; }
 
-        public System.Action<object> _sendStoredMsg;
+        public Action<object> _sendStoredMsg;
         public ICommand SendStoredMsgCommand { get; set; }
 
-        public System.Action<object> _modStoredMsg;
+        public Action<object> _modStoredMsg;
         public ICommand ModificateMsgCommand { get; set; }
 
         public ICommand CancelModMsgFormCommand { get; set; }
@@ -468,8 +468,8 @@ namespace Velvorio.ViewModels
         public ICommand SendCtrlZCommand { get; private set; }
 
         public ICommand SetMovableCommand { get; private set; }
-        public System.Action<object> _moveUpStoredMsg;
-        public System.Action<object> _moveDownStoredMsg;
+        public Action<object> _moveUpStoredMsg;
+        public Action<object> _moveDownStoredMsg;
         public ICommand MoveUpMessageCommand { get; private set; }
         public ICommand MoveDownMessageCommand { get; private set; }
         #endregion
@@ -480,10 +480,10 @@ namespace Velvorio.ViewModels
         {
             _view = view;
             Loader();
-            _sendStoredMsg = new System.Action<object>(SendStoredMessage);
-            _modStoredMsg = new System.Action<object>(ModMessageForm);
-            _moveDownStoredMsg = new System.Action<object>(MoveDownMessage);
-            _moveUpStoredMsg = new System.Action<object>(MoveUpMessage);
+            _sendStoredMsg = new Action<object>(SendStoredMessage);
+            _modStoredMsg = new Action<object>(ModMessageForm);
+            _moveDownStoredMsg = new Action<object>(MoveDownMessage);
+            _moveUpStoredMsg = new Action<object>(MoveUpMessage);
             RefreshPortsCommand = new RelayCommand(RefreshPorts);
             ConnectCommand = new RelayCommand(Connect);
             DisconnectCommand = new RelayCommand(Disconnect);
@@ -910,7 +910,7 @@ namespace Velvorio.ViewModels
                 NewMessage = new StoredMessage();
             }
 
-            NewMessage.Icon = Velvorio.Models.Icons.icons.Find(r => r.Name == "Command");
+            NewMessage.Icon = Icons.icons.Find(r => r.Name == "Command");
 
             NewMessage.Msg = Msg;
             IsNewMessageOpened = !IsNewMessageOpened;
@@ -1086,7 +1086,7 @@ namespace Velvorio.ViewModels
                     sfd.FileName = Project.Name + ".srd";
 
                     sfd.Filter = "Serinda Project File (*.srd)|*.srd";
-                    sfd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal); ;
+                    sfd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
                     bool? result = _view.Dispatcher.Invoke(() => sfd.ShowDialog());
                     if (result == true)
@@ -1258,7 +1258,7 @@ namespace Velvorio.ViewModels
             ShowSysMsg("Disconnected");
         }
 
-        private async void RecievedMessageHandler(object sender, System.IO.Ports.SerialDataReceivedEventArgs e)
+        private async void RecievedMessageHandler(object sender, SerialDataReceivedEventArgs e)
         {
             if (!readToken.IsCancellationRequested)
             {
@@ -1326,8 +1326,8 @@ namespace Velvorio.ViewModels
         private void Loader()
         {
             IsProgress = true;
-            serial = new Utilities.Uart.Serial();
-            serial.com.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(RecievedMessageHandler);
+            serial = new Serial();
+            serial.com.DataReceived += new SerialDataReceivedEventHandler(RecievedMessageHandler);
 
             Baudrates = new ObservableCollection<int>();
             Baudrates.Add(300);
