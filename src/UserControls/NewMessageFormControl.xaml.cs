@@ -87,8 +87,8 @@ namespace Velvorio.UserControls
             }
             if (sender.GetType() == typeof(NewMessageFormControl))
             {
-                var modmessageform = sender as NewMessageFormControl;
-                modmessageform.ChangeState((bool)e.NewValue);
+                var newmessageform = sender as NewMessageFormControl;
+                newmessageform.ChangeState((bool)e.NewValue);
             }
         }
 
